@@ -1,0 +1,17 @@
+using System.Linq;
+
+namespace IdentityServer
+{
+    public class ClientConfig
+    {
+        public string ClientId { get; set; }
+        public string ClientSecret { get; set; }
+        public int AccessTokenLifetime { get; set; }
+
+        public string RedirectUris { get; set; }
+        public string PostLogoutRedirectUris { get; set; }        
+
+        public string[] RedirectUriList => RedirectUris?.Split(',')?.ToArray();
+        public string[] PostLogoutRedirectUriList => PostLogoutRedirectUris?.Split(',').ToArray();
+    }
+}

@@ -1,0 +1,27 @@
+using Microsoft.AspNetCore.Mvc.ApplicationModels;
+
+namespace IdentityServer.Code
+{
+    public class CultureTemplatePageRouteModelConvention : IPageRouteModelConvention
+    {
+        public void Apply(PageRouteModel model)
+        {
+            // Count is read once because the loop adds selectors. Reading it each pass would also
+            // visit the new ones and never stop.
+            var selectorCount = model.Selectors.Count;
+            for (var i = 0; i < selectorCount; i++)
+            {
+                var selector = model.Selectors[i];
+
+                model.Selectors.Add(new SelectorModel
+                {
+                    AttributeRouteModel = new AttributeRouteModel
+                    {
+                        Order = -1,
+                        Template = AttributeRouteModel.CombineTemplates("{culture?}", selector.AttributeRouteModel.Template)
+                    }
+                });
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace IdentityServer
+{
+    public class Credentials
+    {
+        public string UserName { get; set; }
+        public string Password { get; set; }
+    }
+}

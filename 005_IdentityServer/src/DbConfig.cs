@@ -1,0 +1,7 @@
+namespace IdentityServer
+{
+    public class DbConfig
+    {
+        public string ConnectionString { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+ 
+namespace IdentityServer
+{    
+    public class General
+    {
+        public General()
+        {
+
+        }
+    }
+}

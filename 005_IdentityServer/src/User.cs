@@ -1,0 +1,11 @@
+using Microsoft.AspNetCore.Identity;
+
+namespace IdentityServer
+{
+    public class User : IdentityUser
+    {
+        public User()
+        {
+        }
+    }
+}

@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Security.Authentication;
 using Autofac.Extensions.DependencyInjection;
+using IdentityServer.Services.Migration;
 using IdentityServer4.Events;
 using IdentityServer4.Services;
 using Microsoft.AspNetCore;
@@ -46,6 +47,8 @@ public class Program
 
             var host = CreateWebHostBuilder(args).Build();
 
+            MigrateInDevelopment(host.Services);
+
             Log.Information("Starting web host ({ApplicationName})...", Assembly.GetExecutingAssembly().GetName().Name);
 
             host.Run();
@@ -58,6 +61,23 @@ public class Program
         {
             // Flushes buffered log events before exit, including the fatal one.
             Log.CloseAndFlush();
+        }
+    }
+
+    /// <summary>
+    /// In development the migrations run during startup, before the host serves.
+    /// </summary>
+    public static void MigrateInDevelopment(IServiceProvider services)
+    {
+        var executingEnvironment = services.GetRequiredService<IWebHostEnvironment>()?.EnvironmentName ?? null;
+        // "NLB" counts as development here, so migrations also run at startup in that
+        // environment.
+        var isDevelopment = (executingEnvironment == "Development" || executingEnvironment == "NLB");
+        if (isDevelopment)
+        {
+            // get migration service and run migration
+            using var scope = services.CreateScope();
+            scope.ServiceProvider.GetRequiredService<MigrationService>().Migrate();
         }
     }
 

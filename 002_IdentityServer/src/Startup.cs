@@ -3,8 +3,10 @@ using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
 using Autofac;
+using Data;
 using IdentityServer.Code;
 using IdentityServer4;
+using IdentityServer4.EntityFramework.DbContexts;
 using IdentityServer4.Extensions;
 using IdentityServer4.Services;
 using Microsoft.AspNetCore.Builder;
@@ -17,6 +19,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.AspNetCore.ResponseCompression;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -31,6 +34,10 @@ namespace IdentityServer;
 
 public partial class Startup
 {
+    public Startup(IConfiguration configuration) => Configuration = configuration;
+
+    public IConfiguration Configuration { get; }
+
     public void ConfigureServices(IServiceCollection services)
     {
         IdentityServerConfig idsConfig = null;
@@ -71,13 +78,23 @@ public partial class Startup
         // A missing "IdentityServer" section leaves idsConfig null, and reading PrivateKey below
         // then throws.
         idsConfig = Configuration.GetSection(nameof(IdentityServer)).Get<IdentityServerConfig>();
+        services.AddSingleton(idsConfig);
+
+        var migrationsAssembly = typeof(Startup).Assembly.GetName().Name;
+        services.AddDbContext<IdentityDbContext>(o => o.UseNpgsql(idsConfig.DbConfig.ConnectionString));
+        services.AddDbContext<HupDbContext>(o => o.UseNpgsql(idsConfig.HupDbConfig.ConnectionString));
+        services.AddDbContext<ConfigurationDbContext>(o => o.UseNpgsql(idsConfig.ConfigurationStoreDbConfig.ConnectionString, b => b.MigrationsAssembly(migrationsAssembly)));
+        services.AddDbContext<PersistedGrantDbContext>(o => o.UseNpgsql(idsConfig.OperationalStoreDbConfig.ConnectionString, b => b.MigrationsAssembly(migrationsAssembly)));
 
         AddResponseCompressions(services);
 
         services.AddSingleton(Configuration.GetSection(nameof(MaxMindConfig)).Get<MaxMindConfig>());
 
         services.AddIdentity<User, IdentityRole>(configure => { })
+                  .AddEntityFrameworkStores<IdentityDbContext>()
                   .AddDefaultTokenProviders();
+        // The store holds users only (roles are user claims), so the factory without roles.
+        services.AddScoped<IUserClaimsPrincipalFactory<User>, UserClaimsPrincipalFactory<User>>();
 
         services.ConfigureExternalCookie(configure => { });
 
@@ -132,7 +149,7 @@ public partial class Startup
 
     public void ConfigureContainer(ContainerBuilder builder)
     {
-        builder.RegisterModule<IdentityServerModule>();
+        builder.RegisterModule(new IdentityServerModule(Configuration));
     }
 
     public void Configure(

@@ -16,7 +16,6 @@ using Data.Extensions;
 using Shared;
 using Shared.Entities;
 using Core.Services.Mail;
-using Core.Extensions;
 using System.Collections;
 
 namespace IdentityServer

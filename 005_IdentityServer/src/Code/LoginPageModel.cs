@@ -12,10 +12,10 @@ namespace IdentityServer.Code
         {
             _config = config;
 
-            AtlantoUrl = _config.AtlantoClientUrl;
+            AtlantoUrl = _config.ValnotorClientUrl;
             // The path is appended by plain concatenation, so any separating slash must come from
             // the configured values.
-            DefaultReturnUrl = _config.AtlantoClientUrl + _config.DefaultReturnPath;
+            DefaultReturnUrl = _config.ValnotorClientUrl + _config.DefaultReturnPath;
         }
 
         public string AtlantoUrl { get; set; }

@@ -3,7 +3,6 @@ namespace IdentityServer.Services
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Identity.Abstractions;
     using IdentityServer.Services.Abstractions;
     using IdentityServer4.EntityFramework.DbContexts;
     using IdentityServer4.EntityFramework.Mappers;

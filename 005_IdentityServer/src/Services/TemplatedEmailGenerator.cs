@@ -1,6 +1,5 @@
 namespace IdentityServer.Services
 {
-    using Identity.Abstractions;
     using IdentityServer.Models.Email;
     using MiniRazor;
     using System;

@@ -15,7 +15,7 @@ namespace IdentityServer.Code.WebServices
         /// The base address comes from config and is null if config is null. Ignoring nulls leaves
         /// null properties out of request bodies.
         /// </summary>
-        public ApiRestService(ILogger logger, IdentityServerConfig config) : base(config?.AtlantoApiUrl, GetSettings())
+        public ApiRestService(ILogger logger, IdentityServerConfig config) : base(config?.ValnotorApiUrl, GetSettings())
         {
             this.logger = logger;
         }

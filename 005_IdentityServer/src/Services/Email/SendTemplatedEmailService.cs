@@ -5,7 +5,6 @@ namespace IdentityServer.Services.Email
     using System.Threading.Tasks;
     using Core.Services.Mail;
     using Microsoft.Extensions.Configuration;
-    using Data.Email;
     using Models.Email;
     using MiniRazor;
 

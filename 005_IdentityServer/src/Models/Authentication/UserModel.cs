@@ -1,0 +1,7 @@
+namespace IdentityServer.Models.Authentication
+{
+    public class UserModel
+    {
+        public string UserName { get; set; }
+    }
+}

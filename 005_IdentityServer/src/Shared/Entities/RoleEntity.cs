@@ -1,0 +1,10 @@
+using System;
+
+namespace Shared.Entities
+{
+    public class RoleEntity
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+    }
+}

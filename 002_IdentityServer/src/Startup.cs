@@ -116,11 +116,13 @@ public partial class Startup
                     x.Authentication.CheckSessionCookieSameSiteMode = SameSiteMode.Unspecified; // needed for MS SSO
                 })
           .AddRequiredPlatformServices()
+          .AddAspNetIdentity<User>()
           .AddSigningCredential(new RsaSecurityKey(signingKey), IdentityServerConstants.RsaSigningAlgorithm.RS256);
 
 
         // custom services
         services.AddTransient<IProfileService, ProfileService>();
+        services.AddTransient<IEventSink, EventSink>();
     }
 
     public static void AddResponseCompressions(IServiceCollection services)
@@ -233,6 +235,7 @@ public partial class Startup
         app.UseResponseCompression();
 
         app.UseRouting();
+        app.UseIdentityServer();
         app.UseAuthentication();
         app.UseAuthorization();
         // Runs after routing and authentication, so earlier middleware sees the thread culture and

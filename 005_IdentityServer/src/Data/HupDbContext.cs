@@ -19,8 +19,8 @@ namespace Data
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<CompanyEntity>().ToTable("Companies");
-            modelBuilder.Entity<UserInfoEntity>().ToTable("UserInfos");
-            modelBuilder.Entity<UserEntity>().ToTable("Users");
+            modelBuilder.Entity<UserInfoEntity>().ToTable("UserInfos").HasMany(userInfo => userInfo.Users).WithOne().HasForeignKey(user => user.UserInfoId);
+            modelBuilder.Entity<UserEntity>().ToTable("Users").HasMany(user => user.UserRoles).WithOne().HasForeignKey(userRole => userRole.UserId);
             modelBuilder.Entity<RoleEntity>().ToTable("Roles");
             modelBuilder.Entity<UserRoleEntity>().ToTable("UserRoles").HasKey(userRole => new { userRole.UserId, userRole.RoleId });
         }

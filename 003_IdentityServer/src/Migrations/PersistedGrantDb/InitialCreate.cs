@@ -11,17 +11,23 @@ namespace IdentityServer.Migrations.PersistedGrantDb
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-           
+
         }
 
         protected override void Down(MigrationBuilder migrationBuilder)
         {
-           
+
         }
 
         protected override void BuildTargetModel(ModelBuilder modelBuilder)
         {
-           
+#pragma warning disable 612, 618
+            modelBuilder
+                .HasAnnotation("ProductVersion", "10.0.15")
+                .HasAnnotation("Relational:MaxIdentifierLength", 63);
+
+            NpgsqlModelBuilderExtensions.UseIdentityByDefaultColumns(modelBuilder);
+#pragma warning restore 612, 618
         }
     }
 }

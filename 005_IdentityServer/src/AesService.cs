@@ -10,7 +10,7 @@ namespace IdentityServer
     {
         private readonly Encoding encoding = new UTF8Encoding(false);
 
-        private readonly string key = "<base64-aes-256-key>";
+        private readonly string key = "DZFen9im6tm1yUYbghgJaSY7UozZ4RBEacovzYco8Bs=";
 
         public string Encrypt(string data)
         {

@@ -81,7 +81,7 @@ namespace IdentityServer
                     var resourcesFactory = new ResourceManagerStringLocalizerFactory(options, new LoggerFactory());
                     var resourcesLocalizer = new StringLocalizer<General>(resourcesFactory);
 
-                    var resourceManager = new ResourceManager("IdentityServer.Resources.General", Assembly.GetEntryAssembly());
+                    var resourceManager = new ResourceManager("IdentityServer.Resources.General", typeof(General).Assembly);
                     var languages = new[] { "de-CH", "en-CH", "fr-CH", "it-CH" };
 
                     var translations = new System.Collections.Generic.Dictionary<(string key, string languageCode), string>();

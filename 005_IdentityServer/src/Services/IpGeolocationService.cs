@@ -117,6 +117,8 @@ namespace IdentityServer.Services
             if (!string.IsNullOrEmpty(downloadedDatabaseFilePath))
             {
                 logger.LogInformation($"Unzipping the file {downloadedDatabaseFilePath} to {extractionTempPath}.");
+                // SharpCompress extracts only into a folder that exists.
+                Directory.CreateDirectory(extractionTempPath);
 
                 using (Stream stream = File.OpenRead(downloadedDatabaseFilePath))
                 using (var reader = ReaderFactory.Open(stream))

@@ -15,6 +15,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.HttpOverrides;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Localization;
+using Microsoft.AspNetCore.Localization.Routing;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Mvc.Razor;
@@ -45,7 +46,9 @@ public partial class Startup
             .AddDataAnnotationsLocalization()
             .AddViewLocalization(LanguageViewLocationExpanderFormat.Suffix);
 
-        services.AddRazorPages();
+        services.AddRazorPages(o => o.Conventions.Add(new CultureTemplatePageRouteModelConvention()));
+        // No request meets "Closed", so the pages marked with it stay closed.
+        services.AddAuthorization(o => o.AddPolicy("Closed", p => p.RequireAssertion(_ => false)));
 
         services.AddOptions<MvcOptions>()
             .Configure((MvcOptions mvcOptions, IStringLocalizerFactory sloc, IWebHostEnvironment env, IConfiguration config) =>
@@ -74,6 +77,18 @@ public partial class Startup
         });
 
         services.AddHttpContextAccessor();
+
+        // Set here, not in UseRequestLocalization, so the culture switcher reads the same options.
+        services.Configure<RequestLocalizationOptions>(options =>
+        {
+            // Requests in an unsupported culture fall back to de-CH.
+            options.AddSupportedCultures(new[] { "de-CH", "de", "en-US", "en" })
+                .AddSupportedUICultures(new[] { "de-CH", "de", "en-US", "en" })
+                .SetDefaultCulture("de-CH")
+                .ApplyCurrentCultureToResponseHeaders = true;
+            // The {culture} route value (CultureTemplatePageRouteModelConvention) comes first.
+            options.RequestCultureProviders.Insert(0, new RouteDataRequestCultureProvider());
+        });
 
         // A missing "IdentityServer" section leaves idsConfig null, and reading PrivateKey below
         // then throws.
@@ -240,14 +255,7 @@ public partial class Startup
         app.UseAuthorization();
         // Runs after routing and authentication, so earlier middleware sees the thread culture and
         // not the request one.
-        app.UseRequestLocalization(options =>
-        {
-            // Requests in an unsupported culture fall back to de-CH.
-            options.AddSupportedCultures(new[] { "de-CH", "de", "en-US", "en" })
-                .AddSupportedUICultures(new[] { "de-CH", "de", "en-US", "en" })
-                .SetDefaultCulture("de-CH")
-                .ApplyCurrentCultureToResponseHeaders = true;
-        });
+        app.UseRequestLocalization();
 
         // Placed after HTTPS redirection, so that redirect does not yet see the forwarded scheme
         // or host.

@@ -18,7 +18,10 @@ namespace IdentityServer.Code
                     AttributeRouteModel = new AttributeRouteModel
                     {
                         Order = -1,
-                        Template = AttributeRouteModel.CombineTemplates("{culture?}", selector.AttributeRouteModel.Template)
+                        // Only a culture-shaped segment (de, de-CH) is taken; a bare {culture?} on the
+                        // Index page ("") with Order -1 also caught /Error, /Feedback and every other
+                        // one-segment path.
+                        Template = AttributeRouteModel.CombineTemplates("{culture:regex(^[a-z]{{2}}(-[a-z]{{2}})*$)?}", selector.AttributeRouteModel.Template)
                     }
                 });
             }

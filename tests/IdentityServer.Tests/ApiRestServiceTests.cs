@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Threading.Tasks;
 using IdentityServer.Code.WebServices;
 using Microsoft.Extensions.DependencyInjection;
@@ -72,9 +71,8 @@ public class ApiRestServiceTests
 
         public static ValnotorApi Start(params string[] users)
         {
-            var script = Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/valnotor-api/valnotor_api.py");
             var info = new ProcessStartInfo("python3") { RedirectStandardOutput = true };
-            info.ArgumentList.Add(Path.GetFullPath(script));
+            info.ArgumentList.Add(IdentityServerFactory.RepositoryFile("stubs/valnotor-api/valnotor_api.py"));
             info.ArgumentList.Add("0");
             foreach (var user in users)
                 info.ArgumentList.Add(user);

@@ -43,17 +43,10 @@ public class DatabaseFixture : IDisposable, ILogEventSink
             var hup = services.GetRequiredService<HupDbContext>();
             hup.Database.EnsureDeleted();
             hup.GetService<IRelationalDatabaseCreator>().Create();
-            hup.Database.ExecuteSqlRaw(File.ReadAllText(RepositoryFile("stubs/hup/schema.sql")));
+            hup.Database.ExecuteSqlRaw(File.ReadAllText(IdentityServerFactory.RepositoryFile("stubs/hup/schema.sql")));
         }
 
         Program.MigrateInDevelopment(Factory.Services);
-    }
-
-    public static string RepositoryFile(string path)
-    {
-        var directory = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(directory.FullName, path))) directory = directory.Parent;
-        return Path.Combine(directory.FullName, path);
     }
 
     /// <summary>POST /connect/token with the password grant; the answer's status and JSON body.</summary>

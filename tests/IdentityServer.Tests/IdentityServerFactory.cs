@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using IdentityServer;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -26,6 +28,14 @@ public class IdentityServerFactory : WebApplicationFactory<Program>
         ["IdentityServer:HupDbConfig:ConnectionString"] = ConnectionString("hup_test"),
         ["IdentityServer:Issuer"] = "http://localhost",
     };
+
+    /// <summary>The full path of a file of the repository, such as a stand-in's script.</summary>
+    public static string RepositoryFile(string path)
+    {
+        var directory = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(directory.FullName, path))) directory = directory.Parent;
+        return Path.Combine(directory.FullName, path);
+    }
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {

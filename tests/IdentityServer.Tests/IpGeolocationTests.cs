@@ -27,9 +27,7 @@ public class IpGeolocationTests : IDisposable
 
     public IpGeolocationTests()
     {
-        var root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Security.slnx"))) root = Path.GetDirectoryName(root);
-        server = Process.Start(new ProcessStartInfo("python3", [Path.Combine(root, "stubs/maxmind/server.py"), "0", LicenseKey])
+        server = Process.Start(new ProcessStartInfo("python3", [IdentityServerFactory.RepositoryFile("stubs/maxmind/server.py"), "0", LicenseKey])
         {
             RedirectStandardOutput = true,
             RedirectStandardError = true,

@@ -24,7 +24,8 @@ namespace IdentityServer4.Hosting
     /// <summary>
     /// POST /connect/token with grant_type=password: the client comes from the configuration store,
     /// the user from the password validator, the claims from IProfileService; the answer is an RS256
-    /// JWT. Errors are answered as OAuth JSON, and every outcome is handed to IEventSink.
+    /// JWT whose audiences are the API resources of the requested scopes. Errors are answered as
+    /// OAuth JSON, and every outcome is handed to IEventSink.
     /// </summary>
     internal class TokenEndpoint(
         ConfigurationDbContext configurationDbContext,
@@ -106,6 +107,10 @@ namespace IdentityServer4.Hosting
                 new Claim("client_id", client.ClientId),
             };
             claims.AddRange(requestedScopes.Select(scope => new Claim("scope", scope)));
+            // The audiences are the API resources that hold a requested scope.
+            claims.AddRange((await configurationDbContext.ApiResources.AsNoTracking()
+                .Where(r => r.Scopes.Any(s => requestedScopes.Contains(s.Scope)))
+                .Select(r => r.Name).ToListAsync()).Select(name => new Claim("aud", name)));
             claims.AddRange(profile.IssuedClaims.Where(claim => claim.Type != "sub"));
 
             var now = DateTime.UtcNow;

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using IdentityServer4.EntityFramework.DbContexts;
 using IdentityServer4.Models;
 using Microsoft.AspNetCore.Identity;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
@@ -23,10 +24,13 @@ public class AdminApiTests(DatabaseFixture fixture)
     {
         var withoutToken = fixture.Factory.CreateClient();
         var withoutRole = await ClientWithTokenAsync("peldafen", "Peldafen#2026");
+        // The initializer's tokens for no API scope (so for no audience) and from another issuer.
+        var withoutAudience = await ClientWithTokenAsync("initializer", "Initializer#2026", extra: ("scope", "openid profile"));
+        var otherIssuer = await ClientWithTokenAsync("initializer", "Initializer#2026", "http://other.example");
 
         foreach (var action in new[] { "Authentication/CreateUser", "Authentication/ChangePassword", "Authentication/ResetPassword", "Authentication/SetEmailConfirmed", "Authentication/DeleteUser", "Authentication/CreateInboundClient", "Client/SaveInboundClient" })
         {
-            foreach (var client in new[] { withoutToken, withoutRole })
+            foreach (var client in new[] { withoutToken, withoutRole, withoutAudience, otherIssuer })
             {
                 var response = await client.PostAsJsonAsync(action, new { userName = "initializer" });
                 Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
@@ -51,10 +55,13 @@ public class AdminApiTests(DatabaseFixture fixture)
         Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("Authentication/DeleteUser", new { userName = name })).StatusCode);
         Assert.Null(await FindUserAsync(name));
 
-        // CreateInboundClient does what its body does: it deletes the named user.
+        // CreateInboundClient creates the client and leaves the users alone.
         await client.PostAsJsonAsync("Authentication/CreateUser", new { userName = name, password = "Bob#2026pw" });
-        Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("Authentication/CreateInboundClient", new { userName = name })).StatusCode);
-        Assert.Null(await FindUserAsync(name));
+        var id = $"erp-{Guid.NewGuid():N}";
+        Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("Authentication/CreateInboundClient", new { userName = name, id, secret = "inbound-secret" })).StatusCode);
+        Assert.NotNull(await FindUserAsync(name));
+        using var scope = fixture.Factory.Services.CreateScope();
+        Assert.Single(scope.ServiceProvider.GetRequiredService<ConfigurationDbContext>().Clients, c => c.ClientId == id);
     }
 
     [Fact]
@@ -69,6 +76,7 @@ public class AdminApiTests(DatabaseFixture fixture)
         var wrongCurrent = await client.PostAsJsonAsync("Authentication/ChangePassword", new { userName = "peldafen", currentPassword = "wrong", newPassword = "Peldafen#2027" });
         Assert.Equal(HttpStatusCode.BadRequest, wrongCurrent.StatusCode);
         Assert.Equal(HttpStatusCode.NotFound, (await client.PostAsJsonAsync("Authentication/ChangePassword", new { userName = "nobody", currentPassword = "a", newPassword = "b" })).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, (await client.PostAsJsonAsync("Authentication/DeleteUser", new { userName = "nobody" })).StatusCode);
 
         var reset = await client.PostAsJsonAsync("Authentication/ResetPassword", new { userName = "nobody", newPassword = "Nobody#2026" });
         Assert.Equal(HttpStatusCode.NotFound, reset.StatusCode);
@@ -103,10 +111,11 @@ public class AdminApiTests(DatabaseFixture fixture)
         return JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("succeeded").GetBoolean();
     }
 
-    private async Task<HttpClient> ClientWithTokenAsync(string userName, string password)
+    private async Task<HttpClient> ClientWithTokenAsync(string userName, string password, string issuer = "http://localhost", params (string, string)[] extra)
     {
+        var tokenClient = fixture.Factory.CreateClient(new WebApplicationFactoryClientOptions { BaseAddress = new Uri(issuer) });
+        var (_, body) = await DatabaseFixture.RequestTokenAsync(tokenClient, "valnotor-client", userName, password, extra);
         var client = fixture.Factory.CreateClient();
-        var (_, body) = await DatabaseFixture.RequestTokenAsync(client, "valnotor-client", userName, password);
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", body.GetProperty("access_token").GetString());
         return client;
     }

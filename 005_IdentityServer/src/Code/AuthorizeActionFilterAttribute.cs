@@ -36,19 +36,25 @@ namespace IdentityServer.Code
                 RequireSignedTokens = true,
                 RequireExpirationTime = true,
                 ValidateLifetime = true,
-                ValidateAudience = false,
+                ValidateAudience = true,
                 ValidAudience = config.ValidAudience,
                 ValidateIssuer = true,
                 ValidIssuer = config.Issuer
             };
 
-            // ValidateToken throws on a bad signature, issuer or lifetime. Such a token ends the
-            // request with that exception rather than with the 401 below.
+            // ValidateToken throws on a bad signature, issuer, audience or lifetime. Such a token
+            // leaves valid false and gets the 401 below.
             if (validator.CanReadToken(token))
             {
-                // this method throws an exception if the validation is not succeeded.
-                var principal = validator.ValidateToken(token, par, out _);
-                valid = principal.IsInRole(role);
+                try
+                {
+                    // this method throws an exception if the validation is not succeeded.
+                    var principal = validator.ValidateToken(token, par, out _);
+                    valid = principal.IsInRole(role);
+                }
+                catch (SecurityTokenException)
+                {
+                }
             }
 
             // With Result set, the base implementation does not call next, so the action is

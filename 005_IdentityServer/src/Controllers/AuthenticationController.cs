@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using IdentityServer.Code;
 using IdentityServer.Models.Authentication;
+using IdentityServer.Models.Client;
+using IdentityServer.Services.Abstractions;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
@@ -131,24 +133,30 @@ namespace IdentityServer.Controllers
             logger.LogInformation($"Deleting user '{model.UserName}'...");
 
             var user = await userManager.FindByNameAsync(model.UserName);
+            if (user == null)
+            {
+                logger.LogInformation($"User '{model.UserName}' was not found.");
+
+                return NotFound();
+            }
+
             var result = await userManager.DeleteAsync(user);
 
             return HandleResult(result);
         }
 
         /// <summary>
-        /// Delete a user.
+        /// Create an inbound client, or replace the secret of an existing one.
         /// </summary>
-        /// <param name="model">The user data.</param>
+        /// <param name="model">The client id and secret.</param>
         [HttpPost("[action]")]
-        public async Task<ActionResult<IdentityResult>> CreateInboundClientAsync(UserModel model)
+        public async Task<ActionResult<IdentityResult>> CreateInboundClientAsync(ClientModel model, [FromServices] IClientService clientService)
         {
-            logger.LogInformation($"Deleting user '{model.UserName}'...");
+            logger.LogInformation($"Creating inbound client '{model.Id}'...");
 
-            var user = await userManager.FindByNameAsync(model.UserName);
-            var result = await userManager.DeleteAsync(user);
+            await clientService.SaveInboundClientAsync(model);
 
-            return HandleResult(result);
+            return HandleResult(IdentityResult.Success);
         }
 
         /// <summary>

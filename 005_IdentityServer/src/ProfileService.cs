@@ -86,6 +86,7 @@ namespace IdentityServer
                 // No userinfo in database  
                 if (userInfo == null)
                 {
+                    context.IssuedClaims = claims;
                     return;
                 }
 
@@ -109,12 +110,16 @@ namespace IdentityServer
                     defaultUserEntity = userInfo.Users.FirstOrDefault();
                 }
 
-                claims.Add(new Claim("defaultuserid", defaultUserEntity.Id.ToString()));
+                // No users at all: no default user.
+                if (defaultUserEntity != null)
+                {
+                    claims.Add(new Claim("defaultuserid", defaultUserEntity.Id.ToString()));
+                }
 
-                // Mobile App. Only One User per Company
+                // Mobile App. Only One User per Company; none when the default user has no company.
                 if (context.Client.ClientId == config.ClientId || context.Client.ClientId == config.MobileAppClientConfig.ClientId)
                 {
-                    userEntities = new[] { defaultUserEntity }.ToList();
+                    userEntities = new[] { defaultUserEntity }.Where(userEntity => userEntity?.Company != null).ToList();
                 }
 
                 // Construct UserClaim model

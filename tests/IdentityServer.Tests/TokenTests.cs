@@ -67,6 +67,35 @@ public class TokenTests(DatabaseFixture fixture)
     }
 
     [Fact]
+    public async Task HupUserWithoutACompanyUserOrWithoutUsersGetsATokenThroughTheMobileApp()
+    {
+        var companyless = new UserEntity { Id = Guid.NewGuid(), IsActive = true };
+        var client = fixture.Factory.CreateClient();
+
+        foreach (var (email, defaultUserId) in new[] { (await AddHupUserInfoAsync(companyless), companyless.Id.ToString()), (await AddHupUserInfoAsync(), null) })
+        {
+            var (status, body) = await DatabaseFixture.RequestTokenAsync(client, "mobile-app", email, Password);
+
+            Assert.Equal(200, status);
+            var claims = DatabaseFixture.ReadToken(body).Claims.ToList();
+            Assert.Equal(defaultUserId, claims.SingleOrDefault(c => c.Type == "defaultuserid")?.Value);
+            Assert.Equal("[]", claims.Single(c => c.Type == "users").Value);
+        }
+    }
+
+    [Fact]
+    public async Task BehindAProxyTheIssuerIsTheForwardedOrigin()
+    {
+        var client = fixture.Factory.CreateClient();
+        client.DefaultRequestHeaders.Add("X-Forwarded-Proto", "https");
+        client.DefaultRequestHeaders.Add("X-Forwarded-Host", "id.example.com");
+
+        var (_, body) = await DatabaseFixture.RequestTokenAsync(client, "valnotor-client", "initializer", "Initializer#2026");
+
+        Assert.Equal("https://id.example.com", DatabaseFixture.ReadToken(body).Issuer);
+    }
+
+    [Fact]
     public async Task WrongPasswordIsInvalidGrantAndLoggedAsFailure()
     {
         var (status, body) = await DatabaseFixture.RequestTokenAsync(fixture.Factory.CreateClient(), "mobile-app", "initializer", "wrong");
@@ -112,20 +141,24 @@ public class TokenTests(DatabaseFixture fixture)
     /// </summary>
     private async Task<(CompanyEntity companyA, UserEntity userA, UserEntity userB, string email)> AddHupPersonAsync()
     {
-        var email = $"anna.{Guid.NewGuid():N}@example.com";
-        using var scope = fixture.Factory.Services.CreateScope();
-        Assert.True((await scope.ServiceProvider.GetRequiredService<UserManager<User>>().CreateAsync(new User { UserName = email, Email = email }, Password)).Succeeded);
-
         var userA = new UserEntity { Id = Guid.NewGuid(), IsActive = true, LastLoginDate = DateTime.UtcNow.AddDays(-1) };
         var companyA = new CompanyEntity { Id = Guid.NewGuid(), VelvotoDatabaseName = "velvoto_a", CreateUserId = userA.Id };
         userA.Company = companyA;
         userA.UserRoles.Add(new UserRoleEntity { Role = new RoleEntity { Id = Guid.NewGuid(), Name = "Admin" } });
         var userB = new UserEntity { Id = Guid.NewGuid(), IsActive = true, LastLoginDate = DateTime.UtcNow, Company = new CompanyEntity { Id = Guid.NewGuid(), VelvotoDatabaseName = "velvoto_b" } };
-        var userInfo = new UserInfoEntity { Id = Guid.NewGuid(), Email = email, Users = { userA, userB, new UserEntity { Id = Guid.NewGuid() } } };
+        return (companyA, userA, userB, await AddHupUserInfoAsync(userA, userB, new UserEntity { Id = Guid.NewGuid() }));
+    }
+
+    /// <summary>An Identity user and its HUP user info with the given users; its e-mail address.</summary>
+    private async Task<string> AddHupUserInfoAsync(params UserEntity[] users)
+    {
+        var email = $"anna.{Guid.NewGuid():N}@example.com";
+        using var scope = fixture.Factory.Services.CreateScope();
+        Assert.True((await scope.ServiceProvider.GetRequiredService<UserManager<User>>().CreateAsync(new User { UserName = email, Email = email }, Password)).Succeeded);
 
         var hup = scope.ServiceProvider.GetRequiredService<HupDbContext>();
-        hup.UserInfos.Add(userInfo);
+        hup.UserInfos.Add(new UserInfoEntity { Id = Guid.NewGuid(), Email = email, Users = users.ToList() });
         await hup.SaveChangesAsync();
-        return (companyA, userA, userB, email);
+        return email;
     }
 }

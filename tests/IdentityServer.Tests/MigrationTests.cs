@@ -1,5 +1,7 @@
 using System.Linq;
+using IdentityServer.Services.Migration.Abstractions;
 using IdentityServer4.EntityFramework.DbContexts;
+using IdentityServer4.Models;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
@@ -18,6 +20,19 @@ public class MigrationTests(DatabaseFixture fixture)
         Program.MigrateInDevelopment(fixture.Factory.Services);
 
         AssertSeeded();
+    }
+
+    [Fact]
+    public void ApiScopeServiceChangesNothingForAnUnknownClient()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var apiScopes = scope.ServiceProvider.GetRequiredService<IApiScopeService>();
+
+        apiScopes.Save("unknown-client", [new ApiScope("unknown-scope")]);
+        apiScopes.Delete("unknown-client", ["erp"]);
+
+        Assert.Empty(scope.ServiceProvider.GetRequiredService<ConfigurationDbContext>().ChangeTracker.Entries());
+        Assert.Contains("Client 'unknown-client' could not be found.", fixture.LogMessages);
     }
 
     private void AssertSeeded()

@@ -35,6 +35,7 @@ namespace IdentityServer.Services.Migration.ConfigurationDB
       if (client == null)
       {
         logger.LogError($"Client '{clientId}' could not be found.");
+        return;
       }
 
       foreach (var model in models)
@@ -84,6 +85,7 @@ namespace IdentityServer.Services.Migration.ConfigurationDB
       if (client == null)
       {
         logger.LogError($"Client '{clientId}' could not be found.");
+        return;
       }
 
       foreach (var scope in scopes)

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Autofac;
 using IdentityServer.Services;
 using Microsoft.AspNetCore.TestHost;
@@ -90,6 +91,18 @@ public class IpGeolocationTests : IDisposable
     }
 
     [Fact]
+    public void ConcurrentLookupsShareOneDownload()
+    {
+        var service = Service();
+        var found = new bool[4];
+
+        Parallel.For(0, found.Length, i => found[i] = service.GetLocationForIpAddress("192.0.2.7").Found);
+
+        Assert.All(found, Assert.True);
+        Assert.Equal(1, Downloads);
+    }
+
+    [Fact]
     public void GivesAnEmptyModelForAnUnknownAddressAndLogsOnlyAFailedDownload()
     {
         var service = Service();
@@ -122,7 +135,9 @@ public class IpGeolocationTests : IDisposable
 
         public bool IsEnabled(LogLevel logLevel) => true;
 
-        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) =>
-            Entries.Add((logLevel, formatter(state, exception)));
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+        {
+            lock (Entries) Entries.Add((logLevel, formatter(state, exception)));
+        }
     }
 }

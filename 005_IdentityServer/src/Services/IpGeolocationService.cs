@@ -27,6 +27,8 @@ namespace IdentityServer.Services
         private readonly ILogger logger;
         private readonly IWebHostEnvironment hostingEnvironment;
         private readonly MaxMindConfig config;
+        // Every instance shares the same paths, so one refresh runs at a time.
+        private static readonly object databaseFileLock = new();
 
         public IpGeolocationService(ILogger logger, IWebHostEnvironment hostingEnvironment, MaxMindConfig config)
         {
@@ -57,8 +59,11 @@ namespace IdentityServer.Services
             try
             {
                 // Runs on every lookup, so a stale file is refreshed synchronously inside the
-                // request that first notices it.
-                CheckAndGetDatabaseFile();
+                // request that first notices it. Concurrent lookups wait for that refresh.
+                lock (databaseFileLock)
+                {
+                    CheckAndGetDatabaseFile();
+                }
 
                 using var r = new DatabaseReader(DatabaseFile.FullName);
                 var response = r.City(ipAddress);
@@ -150,8 +155,10 @@ namespace IdentityServer.Services
             if (downloadedDatabaseFoundAtUnzipPath != null && downloadedDatabaseFoundAtUnzipPath.Exists)
             {
                 logger.LogInformation("Copying the database file to " + DatabaseFile.FullName);
-                // Overwrite is allowed so the stale file is replaced in place.
+                // Overwrite is allowed so the stale file is replaced in place. An overwrite may keep
+                // the old creation time, which staleness is judged by, so it is set anew.
                 File.Copy(downloadedDatabaseFoundAtUnzipPath.FullName, DatabaseFile.FullName, true);
+                File.SetCreationTimeUtc(DatabaseFile.FullName, DateTime.UtcNow);
                 logger.LogInformation($"MaxMind database file creation time: {DatabaseFile.CreationTimeUtc}");
             }
 

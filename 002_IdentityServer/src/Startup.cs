@@ -174,8 +174,16 @@ public partial class Startup
         IWebHostEnvironment env,
         IActionDescriptorCollectionProvider actionProvider)
     {
-        // Runs first so every later log line in the request carries its TraceIdentifier as
-        // CorrelationId.
+        // First, so HTTPS redirection, the token endpoint and authentication see the forwarded
+        // scheme and host.
+        app.UseForwardedHeaders(new ForwardedHeadersOptions
+        {
+            ForwardedHeaders = ForwardedHeaders.XForwardedHost | ForwardedHeaders.XForwardedProto,
+            RequireHeaderSymmetry = false
+        });
+
+        // Runs before the other middleware so every later log line in the request carries its
+        // TraceIdentifier as CorrelationId.
         app.Use(async (ctx, next) =>
         {
             using (LogContext.PushProperty("CorrelationId", ctx.TraceIdentifier))
@@ -191,9 +199,9 @@ public partial class Startup
 
             // the ReturnUrl parameter is unsafe. verify that it's a valid URL.            
             string returnUrl = context.Request.GetRequestParameter("ReturnUrl");
-            // Only relative URLs pass; an absolute ReturnUrl is replaced by the configured
-            // DefaultReturnPath.
-            if (!string.IsNullOrWhiteSpace(returnUrl) && !Uri.IsWellFormedUriString(returnUrl, UriKind.Relative))
+            // Only relative URLs pass; an absolute or protocol-relative ("//host") ReturnUrl is
+            // replaced by the configured DefaultReturnPath.
+            if (!string.IsNullOrWhiteSpace(returnUrl) && (!Uri.IsWellFormedUriString(returnUrl, UriKind.Relative) || returnUrl.StartsWith("//")))
                 context.Request.SetParameter("ReturnUrl", Configuration.GetSection(nameof(IdentityServer)).GetValue<string>("DefaultReturnPath"));
 
             // disallow frame sources
@@ -256,14 +264,6 @@ public partial class Startup
         // Runs after routing and authentication, so earlier middleware sees the thread culture and
         // not the request one.
         app.UseRequestLocalization();
-
-        // Placed after HTTPS redirection, so that redirect does not yet see the forwarded scheme
-        // or host.
-        app.UseForwardedHeaders(new ForwardedHeadersOptions
-        {
-            ForwardedHeaders = ForwardedHeaders.XForwardedHost | ForwardedHeaders.XForwardedProto,
-            RequireHeaderSymmetry = false
-        });
 
         app.UseEndpoints(endpoints =>
         {

@@ -6,6 +6,9 @@ using System.Security.Claims;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
@@ -54,6 +57,26 @@ public class PagesTests
         var ticket = cookie.TicketDataFormat.Protect(new AuthenticationTicket(user, new AuthenticationProperties { IssuedUtc = DateTimeOffset.UtcNow }, IdentityConstants.ApplicationScheme));
         client.DefaultRequestHeaders.Add("Cookie", $"{cookie.Cookie.Name}={ticket}");
         Assert.StartsWith("/Account/AccessDenied?ReturnUrl=", await GetPage(client, "/Account/ConfirmEmailChange?userId=a&email=b&code=c", HttpStatusCode.Redirect));
+    }
+
+    [Fact]
+    public async Task ProtocolRelativeReturnUrlIsReplacedByTheDefaultReturnPath()
+    {
+        using var factory = new IdentityServerFactory();
+        var client = factory.WithWebHostBuilder(b => b.ConfigureServices(s => s.AddTransient<IStartupFilter, EchoReturnUrl>())).CreateClient();
+
+        Assert.Equal("/account", await client.GetStringAsync("/echo/x?ReturnUrl=/account"));
+        Assert.Equal("dashboard", await client.GetStringAsync("/echo/x?ReturnUrl=//other.example/account"));
+    }
+
+    /// <summary>Answers a request that no page or controller takes with the ReturnUrl it got.</summary>
+    private sealed class EchoReturnUrl : IStartupFilter
+    {
+        public Action<IApplicationBuilder> Configure(Action<IApplicationBuilder> next) => app =>
+        {
+            next(app);
+            app.Run(context => context.Response.WriteAsync(context.Request.Query["ReturnUrl"].ToString()));
+        };
     }
 
     [Fact]

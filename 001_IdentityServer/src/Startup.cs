@@ -233,6 +233,8 @@ namespace IdentityServer
             // endpoint.
             app.UseRouting();
 
+            app.UseCors("default");
+            app.UseIdentityServer();
             app.UseAuthentication();
             app.UseJwtAuthentication();
 

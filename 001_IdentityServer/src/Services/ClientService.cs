@@ -38,10 +38,10 @@ namespace IdentityServer.Services
                 if (existing != null)
                 {
                     var existingModel = existing.ToModel();
-                    // The old row is kept under the name "<name>_<oldClientId>", so it no longer
+                    // The old row is renamed and kept as "<name>_<oldClientId>", so it no longer
                     // matches the lookup by name on later runs.
                     existingModel.ClientName = $"{model.ClientName}_{existingModel.ClientId}";
-                    this.configurationContext.Clients.Add(existingModel.ToEntity());
+                    existing.ClientName = existingModel.ClientName;
                 }
 
                 this.configurationContext.Clients.Update(model.ToEntity());
@@ -49,7 +49,9 @@ namespace IdentityServer.Services
                 return;
             }
 
-            this.configurationContext.Update(model.ToEntity());
+            // The mapped entity carries no key, so the stored row is replaced by it.
+            this.configurationContext.Clients.Remove(existing);
+            this.configurationContext.Clients.Add(model.ToEntity());
             await this.configurationContext.SaveChangesAsync();
         }
     }

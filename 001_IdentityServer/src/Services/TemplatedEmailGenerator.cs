@@ -11,9 +11,9 @@ namespace IdentityServer.Services
         where TM : EmailTranslationsModel
     {
         /// <summary>
-        /// Renders the template with an empty footer model.
+        /// Renders the footer template with an empty footer model.
         /// </summary>
-        protected async Task<string> RenderSignatureAsync() => await Template.RenderAsync(new FooterDocumentsLinksModel());
+        protected async Task<string> RenderSignatureAsync() => await Footer.RenderAsync(new FooterDocumentsLinksModel());
 
         /// <summary>
         /// Render a string via template and model.
@@ -22,8 +22,8 @@ namespace IdentityServer.Services
         public async Task<string> RenderEmailAsync(TM model)
         {
             var translation = await RenderSignatureAsync();
-            // The signature HTML is URL-encoded before it becomes layout input.
-            var additionalText = this.urlEncoder.Encode(translation);
+            // The signature HTML becomes layout input as it is.
+            var additionalText = translation;
             var footerModel = new FooterDocumentsLinksModel(
                 model.LegalInfoUrl,
                 model.DataPolicyUrl,

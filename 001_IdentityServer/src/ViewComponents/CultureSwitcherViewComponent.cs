@@ -13,7 +13,8 @@ namespace IdentityServer.ViewComponents
             var model = new IdentityServer.Models.Dashboard.CultureSwitcherModel()
             {
                 Cultures = supportedCultures,
-                SelectedCulture = this.HttpContext.Request.GetTypedHeaders().Cookie.FirstOrDefault(c => c.Name == ".AspNetCore.Culture")?.ToString()?[5..7] ?? "en"
+                // The cookie's value reads "c=de-CH|uic=de-CH": the language follows "c=".
+                SelectedCulture = this.HttpContext.Request.Cookies[".AspNetCore.Culture"]?[2..4] ?? "en"
             };
 
             return this.View("/Views/Shared/Components/CultureSwitcher/Default.cshtml", model);

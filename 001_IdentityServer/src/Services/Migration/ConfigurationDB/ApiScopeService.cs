@@ -19,16 +19,22 @@ namespace IdentityServer.Services.Migration.ConfigurationDB
             // Each existence check is a separate database query per scope, so models is enumerated
             // several times. It needs to be a re-enumerable collection.
             this.dbContext.ApiScopes.AddRange(models.Where(s => !this.dbContext.ApiScopes.Any(m => m.Name == s.Name)).Select(s => s.ToEntity()));
-            this.dbContext.ApiScopes.UpdateRange(models.Where(s => this.dbContext.ApiScopes.Any(m => m.Name == s.Name)).Select(s => s.ToEntity()));
+            // A mapped entity has no key, so it takes the stored scope's.
+            this.dbContext.ApiScopes.UpdateRange(models.Where(s => this.dbContext.ApiScopes.Any(m => m.Name == s.Name)).Select(s =>
+            {
+                var entity = s.ToEntity();
+                entity.Id = this.dbContext.ApiScopes.AsNoTracking().Single(m => m.Name == s.Name).Id;
+                return entity;
+            }));
 
             // With no scopes, no API resource is created.
             if (models.Any() && !this.dbContext.ApiResources.Any(m => m.Name == clientId))
             {
-                this.dbContext.ApiResources.Add(new ApiResource() { Name = clientId });
+                this.dbContext.ApiResources.Add(new ApiResource() { Name = clientId, Scopes = models.Select(s => new ApiResourceScope { Scope = s.Name }).ToList() });
             }
 
-            // A resource added above is not saved yet, so this query returns null for it. Links
-            // are then created only on a later call.
+            // A resource added above is not saved yet, so this query returns null for it; its links
+            // were added with it.
             var resourceId = this.dbContext.ApiResources.AsNoTracking().FirstOrDefault(r => r.Name == clientId)?.Id;
 
             foreach(var model in models)

@@ -37,11 +37,9 @@ namespace IdentityServer.Services
                 // backup entry -because the client id changed
                 if (existing != null)
                 {
-                    var existingModel = existing.ToModel();
                     // The old row is renamed and kept as "<name>_<oldClientId>", so it no longer
                     // matches the lookup by name on later runs.
-                    existingModel.ClientName = $"{model.ClientName}_{existingModel.ClientId}";
-                    existing.ClientName = existingModel.ClientName;
+                    existing.ClientName = $"{model.ClientName}_{existing.ClientId}";
                 }
 
                 this.configurationContext.Clients.Update(model.ToEntity());

@@ -22,7 +22,7 @@ namespace IdentityServer
 {
     public class ProfileService : IProfileService
     {
-        private readonly IUserClaimsPrincipalFactory<User> userClaims;
+        private readonly IUserClaimsPrincipalFactory<User> claimsFactory;
         private readonly UserManager<User> userManager;
         private readonly IdentityServerConfig config;
         private readonly SmtpConfig smtpConfig;
@@ -32,14 +32,14 @@ namespace IdentityServer
 
         public ProfileService(
           UserManager<User> userManager,
-          IUserClaimsPrincipalFactory<User> userClaims,
+          IUserClaimsPrincipalFactory<User> claimsFactory,
           IdentityServerConfig config,
           SmtpConfig smtpConfig,
           HupDbContext hupDbContext,
           AesService aesService)
         {
             this.userManager = userManager;
-            this.userClaims = userClaims;
+            this.claimsFactory = claimsFactory;
             this.config = config;
             this.smtpConfig = smtpConfig;
             this.hupDbContext = hupDbContext;
@@ -57,7 +57,7 @@ namespace IdentityServer
             var userId = GetUserId(context);
 
             var identityUser = await userManager.FindByIdAsync(context.Subject.GetSubjectId());
-            var claims = (await this.userClaims.CreateAsync(identityUser)).Claims.ToList();
+            var claims = (await this.claimsFactory.CreateAsync(identityUser)).Claims.ToList();
 
             // Check if we are in the initialization
             if (identityUser.UserName == config.InitializerUser.UserName)
@@ -91,7 +91,7 @@ namespace IdentityServer
                 }
 
                 var userEntities = userInfo.Users.Where(user => user.Company != null).ToList();
-                var companyEntities = userEntities.Select(userInfo => userInfo.Company).ToList();
+                var companyEntities = userEntities.Select(userEntity => userEntity.Company).ToList();
 
                 // JS-Client needs database claim
                 AddVelvotoDatabaseClaims(claims, companyEntities);

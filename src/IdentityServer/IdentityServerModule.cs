@@ -9,9 +9,7 @@ using IdentityServer.Services.Migration.ConfigurationDB;
 using Autofac;
 using IdentityServer.Services;
 using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Options;
 using Mindscape.Raygun4Net.AspNetCore;
 using Core.Services.Mail;
 
@@ -73,14 +71,6 @@ namespace IdentityServer
             builder
                 .Register(x =>
                 {
-                    var options = Options.Create(new LocalizationOptions()
-                    {
-                        ResourcesPath = "Resources"
-                    });
-
-                    var resourcesFactory = new ResourceManagerStringLocalizerFactory(options, new LoggerFactory());
-                    var resourcesLocalizer = new StringLocalizer<General>(resourcesFactory);
-
                     var resourceManager = new ResourceManager("IdentityServer.Resources.General", typeof(General).Assembly);
                     var languages = new[] { "de-CH", "en-CH", "fr-CH", "it-CH" };
 
@@ -96,16 +86,14 @@ namespace IdentityServer
                         }
                     }
 
-                    var dictionary = new TranslationDictionary(translations);
-                    return dictionary;
+                    return new TranslationDictionary(translations);
                 })
                 .AsSelf();
 
             builder.RegisterAssemblyTypes(ThisAssembly)
                 .Where(t => typeof(IMigrationService).IsAssignableFrom(t))
                 .AsSelf()
-                .InstancePerLifetimeScope()
-                .AsSelf();
+                .InstancePerLifetimeScope();
 
             builder.RegisterType<ApiScopeService>()
                 .AsImplementedInterfaces()

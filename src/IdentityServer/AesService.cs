@@ -15,17 +15,15 @@ namespace IdentityServer
         public string Encrypt(string data)
         {
             var dataBytes = encoding.GetBytes(data);
-            var base64String = Convert.ToBase64String(Encrypt(dataBytes));
 
-            return base64String;
+            return Convert.ToBase64String(Encrypt(dataBytes));
         }
 
         public string Decrypt(string data)
         {
             var dataBytes = Convert.FromBase64String(data);
-            var decryptedString = encoding.GetString(Decrypt(dataBytes));
 
-            return decryptedString;
+            return encoding.GetString(Decrypt(dataBytes));
         }
 
         private byte[] Encrypt(byte[] data)
@@ -48,9 +46,7 @@ namespace IdentityServer
                         cryptStream.Write(data, 0, data.Length);
                         cryptStream.FlushFinalBlock();
 
-                        var encryptedBytes = aes.IV.Concat(encryptedStream.ToArray()).ToArray(); // The IV can be public and you append the IV with the encrypted data and do not need to pass it separately
-
-                        return encryptedBytes;
+                        return aes.IV.Concat(encryptedStream.ToArray()).ToArray(); // The IV can be public and you append the IV with the encrypted data and do not need to pass it separately
                     }
                 }
             }
@@ -86,7 +82,8 @@ namespace IdentityServer
 
         private AesManaged CreateAes()
         {
-            return new AesManaged                {
+            return new AesManaged
+            {
                 Mode = CipherMode.CBC,
                 Padding = PaddingMode.PKCS7, // Note that the padding mode must be specified otherwise the CryptoStream Read only reads full 16 chars and only works if final source is padded to 16 chars
                 KeySize = 256

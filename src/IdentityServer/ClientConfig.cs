@@ -1,5 +1,3 @@
-using System.Linq;
-
 namespace IdentityServer
 {
     public class ClientConfig
@@ -11,7 +9,7 @@ namespace IdentityServer
         public string RedirectUris { get; set; }
         public string PostLogoutRedirectUris { get; set; }        
 
-        public string[] RedirectUriList => RedirectUris?.Split(',')?.ToArray();
-        public string[] PostLogoutRedirectUriList => PostLogoutRedirectUris?.Split(',').ToArray();
+        public string[] RedirectUriList => RedirectUris?.Split(',');
+        public string[] PostLogoutRedirectUriList => PostLogoutRedirectUris?.Split(',');
     }
 }

@@ -65,7 +65,7 @@ namespace IdentityServer.Services.Migration.Common
             var claims = this.userManager.GetClaimsAsync(user).GetAwaiter().GetResult();
             // The standard role claim type. The role is stored as a user claim, not through an
             // Identity role, and the check below keeps it from being added twice.
-            var claimType = "http://schemas.microsoft.com/ws/2008/06/identity/claims/role";
+            var claimType = ClaimTypes.Role;
             var role = "Initializer";
             if (!claims.Any(claim => claim.Type == claimType && claim.Value == role))
             {

@@ -69,10 +69,10 @@ public class Program
     /// </summary>
     public static void MigrateInDevelopment(IServiceProvider services)
     {
-        var executingEnvironment = services.GetRequiredService<IWebHostEnvironment>()?.EnvironmentName ?? null;
+        var executingEnvironment = services.GetRequiredService<IWebHostEnvironment>()?.EnvironmentName;
         // "NLB" counts as development here, so migrations also run at startup in that
         // environment.
-        var isDevelopment = (executingEnvironment == "Development" || executingEnvironment == "NLB");
+        var isDevelopment = executingEnvironment == "Development" || executingEnvironment == "NLB";
         if (isDevelopment)
         {
             // get migration service and run migration
@@ -83,10 +83,8 @@ public class Program
 
     public static IWebHostBuilder CreateWebHostBuilder(string[] args)
     {
-        // The same prefixed environment variables are added twice, and later sources win, so
-        // command-line values override user secrets and environment.
+        // Later sources win, so command-line values override user secrets and environment.
         var configuration = new ConfigurationBuilder()
-                .AddEnvironmentVariables("ASPNETCORE_")
                 .AddEnvironmentVariables("ASPNETCORE_")
                 .AddUserSecrets(typeof(Program).Assembly)
                 .AddCommandLine(args)

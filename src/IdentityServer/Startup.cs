@@ -41,7 +41,6 @@ public partial class Startup
 
     public void ConfigureServices(IServiceCollection services)
     {
-        IdentityServerConfig idsConfig = null;
         services.AddControllersWithViews()
             .AddDataAnnotationsLocalization()
             .AddViewLocalization(LanguageViewLocationExpanderFormat.Suffix);
@@ -92,7 +91,7 @@ public partial class Startup
 
         // A missing "IdentityServer" section leaves idsConfig null, and reading PrivateKey below
         // then throws.
-        idsConfig = Configuration.GetSection(nameof(IdentityServer)).Get<IdentityServerConfig>();
+        var idsConfig = Configuration.GetSection(nameof(IdentityServer)).Get<IdentityServerConfig>();
         services.AddSingleton(idsConfig);
 
         var migrationsAssembly = typeof(Startup).Assembly.GetName().Name;

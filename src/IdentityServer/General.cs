@@ -1,11 +1,6 @@
- 
 namespace IdentityServer
-{    
+{
     public class General
     {
-        public General()
-        {
-
-        }
     }
 }

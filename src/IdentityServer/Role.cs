@@ -4,8 +4,5 @@ namespace IdentityServer
 {
     public class Role : IdentityRole
     {
-        public Role()
-        {
-        }
     }
 }

@@ -4,8 +4,5 @@ namespace IdentityServer
 {
     public class User : IdentityUser
     {
-        public User()
-        {
-        }
     }
 }

@@ -48,7 +48,7 @@ namespace IdentityServer.Services
         /// Staleness is judged by creation time. With DbFileCacheDays 30, a file created 31 days
         /// ago is stale. A missing file is always stale.
         /// </summary>
-        protected bool DatabaseFileStale => !DatabaseFile.Exists || (DatabaseFile.Exists && DatabaseFile.CreationTimeUtc < DateTime.UtcNow.AddDays(-config.DbFileCacheDays));
+        protected bool DatabaseFileStale => !DatabaseFile.Exists || DatabaseFile.CreationTimeUtc < DateTime.UtcNow.AddDays(-config.DbFileCacheDays);
 
         /// <summary>
         /// Never throws. An unknown address, a failed download or any other error yields an empty
@@ -104,7 +104,7 @@ namespace IdentityServer.Services
                 {
                     logger.LogInformation("The MaxMind database does not exist.");
                 }
-                else if (DatabaseFile.Exists && DatabaseFile.CreationTimeUtc < DateTime.UtcNow.AddDays(-config.DbFileCacheDays))
+                else if (DatabaseFile.CreationTimeUtc < DateTime.UtcNow.AddDays(-config.DbFileCacheDays))
                 {
                     logger.LogInformation($"The MaxMind database file is stale. Creation time: {DatabaseFile.CreationTimeUtc}");
                 }

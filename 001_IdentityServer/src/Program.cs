@@ -25,10 +25,10 @@ namespace IdentityServer
             var webHost = CreateWebHostBuilder(args).Build();
 
             // in development execute the migrations during startup
-            var executingEnvironment = webHost.Services.GetRequiredService<IWebHostEnvironment>()?.EnvironmentName ?? null;
+            var executingEnvironment = webHost.Services.GetRequiredService<IWebHostEnvironment>()?.EnvironmentName;
             // "NLB" counts as development here, so migrations also run at startup in that
             // environment.
-            var isDevelopment = (executingEnvironment == "Development" || executingEnvironment == "NLB");
+            var isDevelopment = executingEnvironment == "Development" || executingEnvironment == "NLB";
             if (isDevelopment)
             {
                 // get migration service and run migration

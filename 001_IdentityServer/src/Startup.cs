@@ -238,8 +238,8 @@ namespace IdentityServer
             app.UseAuthentication();
             app.UseJwtAuthentication();
 
-            _ = app.UseEndpoints(endpoits =>
-                endpoits.MapDefaultControllerRoute());
+            _ = app.UseEndpoints(endpoints =>
+                endpoints.MapDefaultControllerRoute());
         }
     }
 }

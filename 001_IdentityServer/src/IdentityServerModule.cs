@@ -32,9 +32,6 @@ using IdentityServer.Models.Client;
 
 namespace IdentityServer
 {
-    using Autofac;
-    using Mindscape.Raygun4Net.AspNetCore;
-
     /// <summary>
     /// Autofac registrations for this service. Startup registers this module after the Core and
     /// Data modules, so a service registered here wins over the same service registered in those

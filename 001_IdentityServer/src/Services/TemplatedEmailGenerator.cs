@@ -21,9 +21,8 @@ namespace IdentityServer.Services
         /// <param name="model">Mode being passed to the template.</param>
         public async Task<string> RenderEmailAsync(TM model)
         {
-            var translation = await RenderSignatureAsync();
             // The signature HTML becomes layout input as it is.
-            var additionalText = translation;
+            var additionalText = await RenderSignatureAsync();
             var footerModel = new FooterDocumentsLinksModel(
                 model.LegalInfoUrl,
                 model.DataPolicyUrl,

@@ -20,8 +20,8 @@ namespace IdentityServer.Services.Email
             model.DataPolicyUrl = generator.GetDataProtectionPolicyUrl(new System.Uri(this.config.ValnotorClientUrl), model.LocalizationLangCode);
             model.ImprintUrl = generator.GetImprintUrl(new System.Uri(this.config.ValnotorClientUrl), model.LocalizationLangCode);
 
-            // The rendered body is assigned to a local and not used after that.
-            var body = await generator.RenderEmailAsync(model);
+            // The rendered body is not used.
+            await generator.RenderEmailAsync(model);
         }
     }
 }

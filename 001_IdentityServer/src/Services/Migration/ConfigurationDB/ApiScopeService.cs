@@ -46,8 +46,6 @@ namespace IdentityServer.Services.Migration.ConfigurationDB
             }
 
             this.dbContext.SaveChanges();
-
-            return;
         }
 
         public void Delete(string clientId, IEnumerable<string> scopes)
@@ -57,15 +55,13 @@ namespace IdentityServer.Services.Migration.ConfigurationDB
 
             foreach (var scope in scopes)
             {
-                var throwaway = this.dbContext.ApiResourceScopes.AsNoTracking().Where(s => s.Scope == scope && s.ApiResourceId == resourceId);
-                this.dbContext.ApiResourceScopes.RemoveRange(throwaway);
+                var resourceScopes = this.dbContext.ApiResourceScopes.AsNoTracking().Where(s => s.Scope == scope && s.ApiResourceId == resourceId);
+                this.dbContext.ApiResourceScopes.RemoveRange(resourceScopes);
                 // The scope rows are removed by name even when no link to this client was found.
                 this.dbContext.ApiScopes.RemoveRange(this.dbContext.ApiScopes.Where(s => s.Name == scope));
             }
 
             this.dbContext.SaveChanges();
-
-            return;
         }
     }
 }

@@ -50,7 +50,7 @@ namespace IdentityServer
             {
                 //load company from velvoto
 
-                var company = await _aesService.GetPuppetMasterAsync(companyId.Value);
+                var company = await _aesService.GetCompanyAsync(companyId.Value);
 
                     claims.Add(new Claim(
                         "Company",
@@ -66,8 +66,6 @@ namespace IdentityServer
             }
 
             context.IssuedClaims = claims;
-
-            return;
         }
 
         public async Task IsActiveAsync(IsActiveContext context)
